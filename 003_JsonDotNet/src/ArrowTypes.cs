@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of arrow hints.
+/// </summary>
+public enum ArrowTypes
+{
+	NewItem,
+	ClaimQuest,
+	ClaimQuestArrow
+}

@@ -1,0 +1,7 @@
+using Newtonsoft.Json;
+
+public class GiftData
+{
+    [JsonProperty("diamonds")]
+    public int Diamonds { get; set; }
+}

@@ -1,0 +1,6 @@
+public class HelpWindow : ModificationWindowBehaviour
+{
+    protected override string GetTextId() {
+        return "help_info";
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the store records.
+/// </summary>
+public sealed class IapKeeper : Keeper<IapKeeper, IAPItem>
+{
+	public string DebugDescription;
+}

@@ -1,0 +1,4 @@
+public interface IEventSubscriber
+{
+	void OnEvent(string eventName);
+}

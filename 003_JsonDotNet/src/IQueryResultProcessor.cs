@@ -1,0 +1,4 @@
+public interface IQueryResultProcessor
+{
+	void ProcessQueryResult(UIQueryResult result);
+}

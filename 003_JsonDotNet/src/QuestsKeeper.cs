@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the quest records.
+/// </summary>
+public sealed class QuestsKeeper : Keeper<QuestsKeeper, Quests>
+{
+    public string DebugDescription;
+}

@@ -1,0 +1,7 @@
+using Newtonsoft.Json;
+
+public class SaveProgressRequestData : BaseRequestData
+{
+    [JsonProperty("progress")]
+    public ProgressData Progress { get; set; }
+}

@@ -1,0 +1,13 @@
+using TapjoyUnity;
+using UnityEngine;
+
+namespace TapjoyUnity
+{
+	public class TapjoyCallbacksSample : TapjoyRuntimeCallbacks
+	{
+		public override string GetFyberUserId()
+		{
+			return string.Empty;
+		}
+	}
+}
