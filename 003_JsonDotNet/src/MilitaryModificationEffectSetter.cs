@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System;
-using MovementEffects;
 
 /// <summary>
 /// Variant of ModificationEffectSetter that rounds to two places and has no energy or "ShowK"

@@ -2,7 +2,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using System.Collections;
 using UI.ScrollToComponent;
-using MovementEffects;
 using System;
 
 /// <summary>
