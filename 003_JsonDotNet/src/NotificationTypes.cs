@@ -1,0 +1,9 @@
+/// <summary>
+/// Local notification ids.
+/// </summary>
+public enum NotificationTypes
+{
+	AllResourcesFull = 1,
+	TradeTrainReady = 2,
+	ReturnToGame = 3
+}
