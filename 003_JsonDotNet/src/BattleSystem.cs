@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Controller;
-using Extentions;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.Controller;
 using UnityEngine;
 
 public class Expansion : Expedition

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Controller;
-using Extentions;
 
 public class ExpansionBattleShower : BattleShower
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Controller;
-using Common;
 using UnityEngine;
 
 public class ExpansionBattleSystem : BattleSystem

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DomainServices.Inventory;
 using UnityEngine;
 
 public class InventoryKeeper : Keeper<InventoryKeeper, InventoryItem>

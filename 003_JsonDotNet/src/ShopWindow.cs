@@ -1,5 +1,4 @@
 using System;
-using Soul;
 using UnityEngine;
 using Analytics;
 using UnityEngine.UI;

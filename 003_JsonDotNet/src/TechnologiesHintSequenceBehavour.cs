@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using UnityEngine;
 using System.Collections;
-using UI.ScrollToComponent;
 using System;
 
 /// <summary>

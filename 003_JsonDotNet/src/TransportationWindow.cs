@@ -1,8 +1,6 @@
 using System;
-using Soul;
 using UnityEngine;
 using UnityEngine.UI;
-using Resource = Soul.Resource;
 
 public class TransportationWindow : ModificationWindowBehaviour
 {

@@ -1,0 +1,4 @@
+public sealed class ShipKeeper : Keeper<ShipKeeper, ShipItem>
+{
+	public string DebugDescription;
+}

@@ -1,0 +1,4 @@
+public sealed class TutorialKeeper : Keeper<TutorialKeeper, TutorialStep>
+{
+	public string DebugDescription;
+}
