@@ -65,7 +65,7 @@ public class CrashReporter : MonoBehaviour {
 
     try {
       CreateSMTPAndSend();
-      ServerApi.SendProgressBugToServer(comment: comment);
+      ServerApi.SendProgressBugToServer(null, false, comment);
 
       popup.Show(4);
       bugSendMessagePopup.Hidden(4);

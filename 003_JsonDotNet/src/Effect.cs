@@ -35,7 +35,7 @@ public sealed class Effect : KeeperItem
     /// <summary>
     /// Builds a spend as an Add of the negated amount, so 5 coal becomes Add -5 on coal.
     /// </summary>
-    public static Effect CreateSpentResource(string resourceId, float amount)
+    public static Effect CreateSpentResource(string resourceId, float amount = 1)
     {
         var res = new Effect() 
         {

@@ -48,7 +48,7 @@ public static class EffectHelper
 
         CreateBoughtEffect(targetTransform, toTransform, iconId, Mathf.CeilToInt(count));
     }
-    public static void CreateBoughtEffect(Transform targetTransform, Transform toTransform, string iconId, float count)
+    public static void CreateBoughtEffect(Transform targetTransform, Transform toTransform, string iconId, float count = 1)
     {
         Vector3 target = toTransform.position;
         Vector3 endPoint = UnitySingleton<UIRoot>.Instance.ConvertToScreen(target);

@@ -63,7 +63,7 @@ public class InventoryBridge : CharpSingleton<InventoryBridge>, IEnumerable<Inve
 		InventoryKeeper.Instance.EndUpdate();
 	}
 
-	public void AddToInventory(string id, float count, List<DateTime> expirationDates = null)
+	public void AddToInventory(string id, float count = 1, List<DateTime> expirationDates = null)
 	{
 		// Side effects run after the add so the analytics checks see the new count.
 		InventoryKeeper.Instance.Add(id, count, expirationDates);

@@ -60,7 +60,7 @@ public class ModificationBuyRuleSetter : UIQuerryBaseObjectSetter {
 		// An icon already assigned is kept, so reused rows never change sprite here.
 		if (ResourceIcon!=null && ResourceIcon.sprite == null) {
 			if (res != null) {
-				ResourceIcon.sprite = GameResourcesKeeper.Instance.GetSpriteById(res.IconId, debug:res.DebugDescription);
+				ResourceIcon.sprite = GameResourcesKeeper.Instance.GetSpriteById(res.IconId);
 			} else {
 				ResourceIcon.sprite = GameResourcesKeeper.Instance.GetSpriteById("default");
 			}

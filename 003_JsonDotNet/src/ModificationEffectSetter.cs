@@ -45,7 +45,7 @@ public class ModificationEffectSetter : UIQuerryBaseObjectSetter, IDeactivatable
 		}
 
 		if (ResourceIcon != null && res != null) {
-			ResourceIcon.sprite = GameResourcesKeeper.Instance.GetSpriteById(res.IconId, debug:res.DebugDescription);
+			ResourceIcon.sprite = GameResourcesKeeper.Instance.GetSpriteById(res.IconId);
 		}
 
 		if ( Asterix != null ) {

@@ -9,7 +9,7 @@ using DG.Tweening;
 public class ModificatorsPackCtrl : MonoBehaviour {
 	public const string HINT_ITEM_TAG = "HintItem";
 	public const int MAX_CHILD_COUNT = 4;
-	public enum Direction { Top, Bottom };
+	public enum Direction { Top, Bottom, Right };
 
 	public float openAnimDuration = 2;
 	public float closeAnimDuration = 0.2F;

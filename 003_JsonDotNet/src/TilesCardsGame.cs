@@ -14,7 +14,8 @@ public class TilesCardsGame
         BonusToken,
         Lines,
         Lock,
-        AdditionalSteps5X
+        AdditionalSteps5X,
+        Close = Unopen
     }
 
     private bool _started;
