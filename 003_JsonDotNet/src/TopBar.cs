@@ -76,7 +76,7 @@ public class TopBar : UnitySingleton<TopBar>
     public void UpdateView()
     {
         // Sprite key is the age IconId with "_icon" appended, looked up in the "Ages" directory.
-        ageImage.sprite = GameResourcesKeeper.Instance.GetSpriteById(Age.Instance.CurrentAge.IconId + ageIconPrefix, modificType: "Ages");
+        ageImage.sprite = GameResourcesKeeper.Instance.GetSpriteById(Age.Instance.CurrentAge.IconId + ageIconPrefix);
         ageLabel.text = LocalizationKeeper.Instance.Localize(Age.Instance.CurrentAge.NameLocId);
         DiamondsCountLabel.text = InventoryBridge.Instance.GetCountOf("diamond").ToString();
     }
