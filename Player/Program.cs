@@ -20,9 +20,10 @@ public static class Program
 	{
 		{ "PreGameScene", new[] { "PreGameScene" } },
 		{ "Intro_8_26", new[] { "WhiteOut", "IntroOverlay" } },
-		{ "Main", new[] { "WhiteOutCanvas", "Timer", "App", "UIRoot", "ModificationPanelBehaviour", "PopupsController", "OverlayControl",
-			"NavigationPanel", "TopBar", "MainBackgroundController", "AppAudioSource", "AutoFunctionsBehaviour", "Trader", "MerchantManager",
-			"Purchaser", "FacebookService", "GooglePlusService", "MatService", "TapjoyService", "Analytics.Flurry", "CrashReporter" } },
+		// UIRoot is the canvas: its view holds NavigationPanel, TopBar, ModificationPanelBehaviour with the
+		// windows, QuestsWindow, PopupsController, OverlayControl, WhiteOutCanvas and MainBackgroundController.
+		{ "Main", new[] { "Timer", "UIRoot", "AppAudioSource", "AutoFunctionsBehaviour", "Trader", "MerchantManager",
+			"Purchaser", "FacebookService", "GooglePlusService", "MatService", "TapjoyService", "Analytics.Flurry", "CrashReporter", "App" } },
 		{ "DevelopScene", new[] { "DevelopScene" } },
 	};
 
@@ -149,6 +150,7 @@ public static class Program
 	private static object Convert(string text, Type type)
 	{
 		if (type.IsEnum) return Enum.Parse(type, text, true);
+		if (typeof(Component).IsAssignableFrom(type)) return Find<Transform>(text).GetComponent(type);
 		return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 	}
 

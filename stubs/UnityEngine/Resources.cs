@@ -2,8 +2,9 @@
 // <dataPath>/Resources/<path>.json, in this plain format:
 //   { "name": "Popup", "active": true, "tag": "HintItem",
 //     "components": [ { "type": "UIPresenter", "Moments": ["AtStart"], "Query": { ... } } ],
-//     "children": [ { "name": "Title", "components": [ { "type": "Text", "text": "..." } ] } ] }
-// A field value { "ref": "Child/Path" } points at an object of the same view ("" is its root), and
+//     "children": [ { "name": "Title", "components": [ { "type": "Text", "text": "..." } ] },
+//                   { "name": "List", "view": "GUI/Templates/List" } ] }
+// A child with "view" is that view built in place (its own refs stay inside it). A field value { "ref": "Child/Path" } points at an object of the same view ("" is its root), and
 // { "view": "GUI/Templates/Item" } at another view; the field's type picks the GameObject or the component.
 // Without a view file a GameObject path gives one carrying the component named by its last segment;
 // art (sprites, sounds, materials) is a blank placeholder, and LoadAll of art is empty.
@@ -79,25 +80,32 @@ namespace UnityEngine
 			var json = JObject.Parse(File.ReadAllText(file));
 			return AsAsset(() =>
 			{
-				var made = new List<KeyValuePair<Component, JObject>>();
+				var made = new List<Tuple<Component, JObject, GameObject>>();
 				GameObject root;
 				Placeholders.Paused++;
 				try
 				{
-					root = Build(json, null, made);
-					foreach (var pair in made)
-						foreach (var p in pair.Value.Properties().Where(p => p.Name != "type"))
-							Set(pair.Key, p.Name, p.Value, root);
+					root = Build(json, null, null, made);
+					foreach (var c in made)
+						foreach (var p in c.Item2.Properties().Where(p => p.Name != "type"))
+							Set(c.Item1, p.Name, p.Value, c.Item3);
 				}
 				finally { Placeholders.Paused--; }
-				foreach (var pair in made) Placeholders.Fill(pair.Key);
+				foreach (var c in made) Placeholders.Fill(c.Item1);
 				return root;
 			});
 		}
 
-		private static GameObject Build(JObject json, Transform parent, List<KeyValuePair<Component, JObject>> made)
+		private static GameObject Build(JObject json, Transform parent, GameObject viewRoot, List<Tuple<Component, JObject, GameObject>> made)
 		{
+			if (json["view"] != null)
+			{
+				var included = JObject.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", (string)json["view"] + ".json")));
+				foreach (var p in json.Properties().Where(p => p.Name != "view")) included[p.Name] = p.Value;
+				return Build(included, parent, null, made);
+			}
 			var go = new GameObject((string)json["name"] ?? "GameObject");
+			viewRoot = viewRoot ?? go;
 			if (json["tag"] != null) go.tag = (string)json["tag"];
 			if (json["active"] != null && !(bool)json["active"]) go.SetActive(false);
 			if (parent != null) go.transform.SetParent(parent, false);
@@ -107,10 +115,10 @@ namespace UnityEngine
 				var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
 					.FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
 				if (type == null) throw new InvalidOperationException("View: no component type " + typeName);
-				made.Add(new KeyValuePair<Component, JObject>(go.AddComponent(type), c));
+				made.Add(Tuple.Create(go.AddComponent(type), c, viewRoot));
 			}
 			foreach (JObject child in (JArray)json["children"] ?? new JArray())
-				Build(child, go.transform, made);
+				Build(child, go.transform, viewRoot, made);
 			return go;
 		}
 

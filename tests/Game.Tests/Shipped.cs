@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Points the engine stand-in at the shipped game data and a fresh persistent folder, and gives
+/// each test an inventory holding only what it adds.
+/// </summary>
+public static class Shipped
+{
+	static Shipped()
+	{
+		var dir = new DirectoryInfo(AppContext.BaseDirectory);
+		while (!File.Exists(Path.Combine(dir.FullName, "Game.slnx")))
+			dir = dir.Parent;
+		Application.dataPath = Path.Combine(dir.FullName, "003_JsonDotNet");
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	}
+
+	/// <summary>An empty inventory, then the given counts.</summary>
+	public static void Inventory(params object[] idsAndCounts)
+	{
+		InventoryKeeper.Instance.Clear();
+		for (int i = 0; i < idsAndCounts.Length; i += 2)
+			InventoryBridge.Instance.AddToInventory((string)idsAndCounts[i], Convert.ToSingle(idsAndCounts[i + 1]));
+	}
+}
