@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +12,8 @@ using Xunit;
 /// </summary>
 public static class Shipped
 {
-	static Shipped()
+	[ModuleInitializer]
+	internal static void BeforeAnyTest()
 	{
 		var dir = new DirectoryInfo(AppContext.BaseDirectory);
 		while (!File.Exists(Path.Combine(dir.FullName, "Game.slnx")))
