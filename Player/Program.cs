@@ -23,7 +23,7 @@ public static class Program
 		// UIRoot is the canvas: its view holds NavigationPanel, TopBar, ModificationPanelBehaviour with the
 		// windows, QuestsWindow, PopupsController, OverlayControl, WhiteOutCanvas and MainBackgroundController.
 		{ "Main", new[] { "Timer", "UIRoot", "AppAudioSource", "AutoFunctionsBehaviour", "Trader", "MerchantManager",
-			"Purchaser", "FacebookService", "GooglePlusService", "MatService", "TapjoyService", "Analytics.Flurry", "CrashReporter", "App" } },
+			"Purchaser", "FacebookService", "GooglePlusService", "MatService", "Analytics.Flurry", "CrashReporter", "App", "TapjoyService" } },
 		{ "DevelopScene", new[] { "DevelopScene" } },
 	};
 
@@ -115,6 +115,13 @@ public static class Program
 	private static T Find<T>(string path) where T : Component
 	{
 		var all = UnityEngine.Object.FindObjectsOfType<T>();
+		var hash = path.LastIndexOf('#');
+		if (hash > 0)
+		{
+			var index = int.Parse(path.Substring(hash + 1));
+			var prefix = path.Substring(0, hash);
+			return all.Where(c => PathOf(c.transform) == prefix || c.name == prefix).ElementAt(index);
+		}
 		var found = all.Where(c => PathOf(c.transform) == path).ToArray();
 		if (found.Length == 0) found = all.Where(c => c.name == path || PathOf(c.transform).EndsWith("/" + path)).ToArray();
 		if (found.Length != 1) throw new ArgumentException(found.Length + " active " + typeof(T).Name + " at " + path);
@@ -135,7 +142,8 @@ public static class Program
 			typeName = typeName.Substring(0, typeName.IndexOf('@'));
 		}
 		var type = typeof(App).Assembly.GetType(typeName) ?? throw new ArgumentException("no type " + typeName);
-		var candidates = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
+		var candidates = objectName != null && objectName.Contains("#") ? new[] { Find<Transform>(objectName).GetComponent(type) }
+			: UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
 			.Where(c => objectName == null || c.name == objectName || PathOf(c.transform) == objectName).ToArray();
 		if (candidates.Length == 0) throw new ArgumentException("no active " + typeName + (objectName == null ? "" : "@" + objectName));
 		var args = words.Skip(1).ToArray();

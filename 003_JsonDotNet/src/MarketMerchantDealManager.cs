@@ -72,7 +72,7 @@ public class MarketMerchantDealManager : MonoBehaviour
         timestampDiff /= 1000;
         TimeSpan t = TimeSpan.FromSeconds(timestampDiff);
         // The mm:ss format drops hours, so waits of an hour or more wrap around.
-        NewMerchantInfoLabel.text = string.Format("New merchant arrives in {0:mm:ss}", t);
+        NewMerchantInfoLabel.text = string.Format("New merchant arrives in {0:mm\\:ss}", t);
 
         if(UnitySingleton<MerchantManager>.Instance.CurrentDeal != null)
         {

@@ -160,7 +160,18 @@ namespace UnityEngine
 		{
 			foreach (var f in Serialized.Fields(target.GetType()))
 			{
-				if (f.IsInitOnly || f.IsDefined(typeof(HideInInspector)) || f.GetValue(target) != null) continue;
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsDefined(typeof(HideInInspector))) continue;
+				var current = f.GetValue(target);
+				if (current != null)
+				{
+					if (Serialized.IsSerializableClass(current.GetType()) && !_making.Contains(current.GetType()))
+					{
+						_making.Add(current.GetType());
+						try { FillFields(current, owner); }
+						finally { _making.RemoveAt(_making.Count - 1); }
+					}
+					continue;
+				}
 				var value = Make(f.FieldType, f.Name, owner);
 				if (value != null) f.SetValue(target, value);
 			}
@@ -171,7 +182,7 @@ namespace UnityEngine
 			if (type == typeof(string)) return "";
 			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-			if (type.IsAbstract || type.IsInterface || _making.Contains(type)) return null;
+			if (type.IsAbstract || type.IsInterface || _making.Contains(type) || _making.Count > 8) return null;
 			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
 				var child = new GameObject(name);

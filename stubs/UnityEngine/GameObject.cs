@@ -68,6 +68,8 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			if (componentType == typeof(Transform) || componentType == typeof(RectTransform)) return _transform;
+			foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+				if (GetComponent(required.m_Type0) == null && !required.m_Type0.IsAbstract) AddComponent(required.m_Type0);
 			var component = (Component)Activator.CreateInstance(componentType, true);
 			Attach(component);
 			Placeholders.Fill(component);

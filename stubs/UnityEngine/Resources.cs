@@ -91,7 +91,13 @@ namespace UnityEngine
 							Set(c.Item1, p.Name, p.Value, c.Item3);
 				}
 				finally { Placeholders.Paused--; }
-				foreach (var c in made) Placeholders.Fill(c.Item1);
+				var outer = Placeholders.Paused;
+				Placeholders.Paused = 0;
+				try
+				{
+					foreach (var c in made) Placeholders.Fill(c.Item1);
+				}
+				finally { Placeholders.Paused = outer; }
 				return root;
 			});
 		}

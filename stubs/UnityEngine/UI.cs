@@ -40,7 +40,14 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
-		public virtual Material material { get; set; }
+		private Material _material;
+
+		/// <summary>The graphic's material; the default UI material when none is set.</summary>
+		public virtual Material material
+		{
+			get { return _material ?? (_material = new Material { name = "Default UI Material" }); }
+			set { _material = value; }
+		}
 		public virtual Material materialForRendering { get { return material; } }
 		public virtual bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
