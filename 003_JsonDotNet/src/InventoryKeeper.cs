@@ -183,7 +183,7 @@ public class InventoryKeeper : Keeper<InventoryKeeper, InventoryItem>
         CalculateBuffers ();
     }
 
-    public void Add (string itemId,float count = 1,List<DateTime> expirationDates = null)
+    public void Add (string itemId,float count = 0,List<DateTime> expirationDates = null)
     {
         var existItem = GetById (itemId);
         var res = ResourcesKeeper.Instance.GetById (itemId);
