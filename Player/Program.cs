@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The start: plays the Unity player's part. It sets the application's paths and ids, registers the
-/// game server and the scenes' root objects, loads the first scene and runs the player loop,
+/// game server stand-in and the scenes' root objects, loads the first scene and runs the player loop,
 /// reading one command a line from standard input (see README). Logs go to standard error,
 /// command output to standard output.
 /// </summary>
@@ -36,6 +36,7 @@ public static class Program
 		Facebook.Unity.FB.AccountUserId = Setting(args, "facebook", "GAME_FACEBOOK_ID", null);
 		var firstScene = Setting(args, "scene", "GAME_SCENE", "PreGameScene");
 
+		GameServer.Start();
 		var game = typeof(App).Assembly;
 		foreach (var scene in Scenes)
 			SceneManager.RegisterScene(scene.Key, scene.Value.Select(n => game.GetType(n) ?? typeof(Analytics.Flurry).Assembly.GetType(n)).ToArray());

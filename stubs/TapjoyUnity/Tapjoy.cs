@@ -1,7 +1,8 @@
 // Stand-in for the Tapjoy SDK (TapjoyUnity, an ad service). Connecting succeeds at the end of the
 // frame in which the game subscribes its connect handler; a placement's content request succeeds
 // and its content gets ready on the next frame; showing content raises show and dismiss, and a
-// video placement reports its video started and completed (watched). Every call is logged.
+// video placement reports its video started and completed (watched); an offer wall shown earns its
+// user 5 diamonds, which Tapjoy reports to the game's server stand-in. Every call is logged.
 using System;
 using UnityEngine;
 
@@ -66,6 +67,7 @@ namespace TapjoyUnity
 			_available = false;
 			if (OnContentShow != null) OnContentShow(this);
 			if (_name == "Video") Tapjoy.WatchVideo();
+			if (_name == "Offerwall" && GameServer.Current != null) GameServer.Current.AddTapjoyReward(Tapjoy.userId, 5);
 			if (OnContentDismiss != null) OnContentDismiss(this);
 		}
 	}
@@ -122,7 +124,13 @@ namespace TapjoyUnity
 
 		public static void SetDebugEnabled(bool enable) { Debug.Log("Tapjoy: debug " + enable); }
 		public static void SetGcmSender(string senderId) { Debug.Log("Tapjoy: GCM sender " + senderId); }
-		public static void SetUserID(string userId) { Debug.Log("Tapjoy: user " + userId); }
+		internal static string userId;
+
+		public static void SetUserID(string userId)
+		{
+			Tapjoy.userId = userId;
+			Debug.Log("Tapjoy: user " + userId);
+		}
 		public static void SetUserLevel(int userLevel) { Debug.Log("Tapjoy: user level " + userLevel); }
 		public static void SetUserCohortVariable(int variableIndex, string value) { Debug.Log("Tapjoy: cohort " + variableIndex + " = " + value); }
 		public static void ShowDefaultEarnedCurrencyAlert() { Debug.Log("Tapjoy: earned currency alert"); }
