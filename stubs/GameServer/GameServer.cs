@@ -55,7 +55,7 @@ public class GameServer
 				Sessions.Remove(social);
 				return Answer(Ok, "logged out", Saved("device:" + device));
 			case "game/user/getprogress1":
-				return JsonConvert.SerializeObject(new { progress = Saved(player) == null ? null : new { progress = Saved(player), is_tap_joy_reward = false }, is_tap_joy_reward = Pending(device) > 0 });
+				return JsonConvert.SerializeObject(new { progress = new { progress = Saved(player) ?? "", is_tap_joy_reward = false }, is_tap_joy_reward = Pending(device) > 0 });
 			case "game/user/saveprogress1":
 				var progress = (string)request.SelectToken("progress.progress") ?? "";
 				Progress[player] = progress;
