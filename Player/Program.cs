@@ -27,7 +27,23 @@ public static class Program
 		{ "DevelopScene", new[] { "DevelopScene" } },
 	};
 
+	/// <summary>Where command output goes.</summary>
+	public static TextWriter Output = Console.Out;
+
 	public static int Main(string[] args)
+	{
+		Start(args);
+		string line;
+		while (!PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			if (!Run(line)) break;
+		}
+		PlayerLoop.Quit();
+		return 0;
+	}
+
+	/// <summary>Applies the settings, registers the server and the scenes, and loads the first scene.</summary>
+	public static void Start(string[] args)
 	{
 		Application.dataPath = Setting(args, "data", "GAME_DATA", FindDataFolder());
 		Application.persistentDataPath = Setting(args, "persistent", "GAME_PERSISTENT", Path.Combine(Path.GetTempPath(), "idle-civilization"));
@@ -43,23 +59,22 @@ public static class Program
 
 		SceneManager.LoadScene(firstScene);
 		PlayerLoop.RunFrame();
+	}
 
-		string line;
-		while (!PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null)
+	/// <summary>Runs one command line; false when it asks to quit.</summary>
+	public static bool Run(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#")) return true;
+		try
 		{
-			line = line.Trim();
-			if (line.Length == 0 || line.StartsWith("#")) continue;
-			try
-			{
-				if (!Run(line)) break;
-			}
-			catch (Exception e)
-			{
-				Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
-			}
+			return Command(line);
 		}
-		PlayerLoop.Quit();
-		return 0;
+		catch (Exception e)
+		{
+			Output.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
+			return true;
+		}
 	}
 
 	private static string Setting(string[] args, string name, string environment, string fallback)
@@ -77,7 +92,7 @@ public static class Program
 		return "003_JsonDotNet";
 	}
 
-	private static bool Run(string line)
+	private static bool Command(string line)
 	{
 		var parts = line.Split(new[] { ' ' }, 2);
 		var rest = parts.Length > 1 ? parts[1].Trim() : "";
@@ -102,7 +117,7 @@ public static class Program
 			case "pause": PlayerLoop.Pause(true); break;
 			case "resume": PlayerLoop.Pause(false); PlayerLoop.RunFrame(); break;
 			case "quit": return false;
-			default: Console.WriteLine("unknown command: " + parts[0]); break;
+			default: Output.WriteLine("unknown command: " + parts[0]); break;
 		}
 		return true;
 	}
@@ -153,7 +168,7 @@ public static class Program
 			?? throw new ArgumentException("no public " + typeName + "." + methodName + " taking " + args.Length);
 		var values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
 		var result = method.Invoke(candidates[0], values);
-		if (method.ReturnType != typeof(void)) Console.WriteLine(methodName + " -> " + result);
+		if (method.ReturnType != typeof(void)) Output.WriteLine(methodName + " -> " + result);
 	}
 
 	private static object Convert(string text, Type type)
@@ -167,7 +182,7 @@ public static class Program
 	{
 		foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
 			Print(root);
-		Console.WriteLine("--");
+		Output.WriteLine("--");
 	}
 
 	private static void Print(Transform t)
@@ -175,13 +190,13 @@ public static class Program
 		if (!t.gameObject.activeSelf) return;
 		var path = PathOf(t);
 		foreach (var text in t.GetComponents<Text>())
-			if (text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine(path + ": \"" + text.text + "\"");
+			if (text.enabled && !string.IsNullOrEmpty(text.text)) Output.WriteLine(path + ": \"" + text.text + "\"");
 		foreach (var button in t.GetComponents<Button>())
-			Console.WriteLine(path + " [button" + (button.interactable ? "" : ", off") + "]");
+			Output.WriteLine(path + " [button" + (button.interactable ? "" : ", off") + "]");
 		foreach (var toggle in t.GetComponents<Toggle>())
-			Console.WriteLine(path + " [toggle " + (toggle.isOn ? "on" : "off") + "]");
+			Output.WriteLine(path + " [toggle " + (toggle.isOn ? "on" : "off") + "]");
 		foreach (var input in t.GetComponents<InputField>())
-			Console.WriteLine(path + " [input \"" + input.text + "\"]");
+			Output.WriteLine(path + " [input \"" + input.text + "\"]");
 		foreach (Transform child in t)
 			Print(child);
 	}

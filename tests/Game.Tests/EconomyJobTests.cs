@@ -1,0 +1,73 @@
+using Xunit;
+
+/// <summary>Jobs of the economy tabs, played through the start.</summary>
+public class EconomyJobTests
+{
+	[Fact]
+	public void ANewGuestGameReachesMainWithTheTopBarAndTheQuests()
+	{
+		var screen = Play.Do("call NavigationPanel.MoveToQuestWindow", "screen");
+
+		Assert.Contains("UIRoot/TopBar/ageLabel: \"Stone Age\"", screen);
+		Assert.Contains("UIRoot/QuestsWindow/Quests/Content/QuestCell(Clone)", screen);
+		Assert.True(App.Instance.IsProgressInit);
+	}
+
+	[Fact]
+	public void BuyingABuildingFromItsHintSpendsTheCostAndCountsIt()
+	{
+		Play.Begin();
+		Play.Give("wood", 50, "!woodcutter", 0);
+		Play.OpenFirstCell("Building", "OnClickBuildingsButton", "BuildingsWindow");
+
+		Play.Do("call HintPanelController.OnBuy", "frames 2");
+
+		Assert.Equal(1, Play.Count("!woodcutter"));
+		Assert.InRange(Play.Count("wood"), 45, 46);
+		Play.Give("wood", 2);
+		Play.Do("call HintPanelController.OnBuy", "frames 2");
+		Assert.Equal(1, Play.Count("!woodcutter"));
+	}
+
+	[Fact]
+	public void OwnedProducersProduceEveryTick()
+	{
+		Play.Begin();
+		Play.Give("wood", 0, "!woodcutter", 2, "!lumbermill", 0, "plank", 0);
+
+		Play.Do("wait 2.2");
+
+		Assert.InRange(Play.Count("wood"), 1.5f, 3f);
+	}
+
+	[Fact]
+	public void HiringAndFiringMoveWorkersBetweenPopulationAndTheJob()
+	{
+		Play.Begin();
+		Play.Give("population", 5, "!farmer", 0);
+		Play.OpenFirstCell("Jobs", "OnClickJobsButton", "JobsWindow");
+
+		Play.Do("call JobsHintController.OnPlusBtnClick", "frames 2");
+		Assert.Equal(1, Play.Count("!farmer"));
+		Assert.Equal(4, Play.Count("population"));
+		Play.Do("call JobsHintController.OnMinusBtnClick", "frames 2");
+		Assert.Equal(0, Play.Count("!farmer"));
+		Assert.Equal(5, Play.Count("population"));
+	}
+
+	[Fact]
+	public void ResearchingATechUnlocksItsTab()
+	{
+		Play.Begin();
+		Play.Give("knowledge", 100, "!Gambling", 0, "!Casino_tab", 0);
+		Play.Do("call NavigationPanel.UpdateActiveTabs");
+		Assert.DoesNotContain("UIRoot/NavigationPanel/Casino [button]", Play.Do("screen"));
+		Play.OpenFirstCell("Tech", "OnClickTechnologiesButton", "TechnologiesWindow", "Techs");
+
+		Play.Do("call HintPanelController.OnBuy", "frames 3");
+
+		Assert.Equal(1, Play.Count("!Gambling"));
+		Assert.InRange(Play.Count("knowledge"), 90, 90.5f);
+		Assert.Contains("UIRoot/NavigationPanel/Casino [button]", Play.Do("call NavigationPanel.UpdateActiveTabs", "screen"));
+	}
+}

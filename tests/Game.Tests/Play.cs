@@ -1,0 +1,57 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// One game, started the way the start starts it (a guest's new game, PreGameScene to Main), driven
+/// with the start's commands.
+/// </summary>
+public static class Play
+{
+	private static StringWriter _out;
+
+	public static void Begin()
+	{
+		if (_out != null) return;
+		Program.Output = _out = new StringWriter();
+		Program.Start(new[] { "--data", Application.dataPath, "--persistent", Application.persistentDataPath, "--device", "test-device" });
+		Do("call PreGameScene.NoClicked", "frames 3", "call WhiteOut.WhiteOutEnded", "frames 10");
+	}
+
+	/// <summary>Runs commands; returns what they printed.</summary>
+	public static string Do(params string[] commands)
+	{
+		Begin();
+		_out.GetStringBuilder().Clear();
+		foreach (var command in commands) Program.Run(command);
+		return _out.ToString();
+	}
+
+	public static float Count(string id)
+	{
+		return InventoryBridge.Instance.GetCountOf(id);
+	}
+
+	/// <summary>Sets counts in the running game's inventory.</summary>
+	public static void Give(params object[] idsAndCounts)
+	{
+		for (int i = 0; i < idsAndCounts.Length; i += 2)
+		{
+			var id = (string)idsAndCounts[i];
+			InventoryBridge.Instance.AddToInventory(id, System.Convert.ToSingle(idsAndCounts[i + 1]) - Count(id));
+		}
+	}
+
+	/// <summary>Opens a tab with its navigation button and the first cell's hint.</summary>
+	public static void OpenFirstCell(string tab, string handler, string window, string list = "List")
+	{
+		Do("call NavigationPanel." + handler + " UIRoot/NavigationPanel/" + tab, "frames 2");
+		var cell = Object.FindObjectsOfType<OpenHintCellButton>().First(b => b.transform.parent.name == "Layout" && PathOf(b.transform).Contains(window + "/" + list + "/"));
+		Do("call OpenHintCellButton@" + PathOf(cell.transform) + "#0.OnButtonClick", "frames 3");
+	}
+
+	public static string PathOf(Transform t)
+	{
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+}
