@@ -65,9 +65,9 @@ namespace TapjoyUnity
 		{
 			Debug.Log("Tapjoy: content shown for " + _name);
 			_available = false;
+			if (_name == "Offerwall" && GameServer.Current != null) GameServer.Current.AddTapjoyReward(Tapjoy.userId, 5);
 			if (OnContentShow != null) OnContentShow(this);
 			if (_name == "Video") Tapjoy.WatchVideo();
-			if (_name == "Offerwall" && GameServer.Current != null) GameServer.Current.AddTapjoyReward(Tapjoy.userId, 5);
 			if (OnContentDismiss != null) OnContentDismiss(this);
 		}
 	}

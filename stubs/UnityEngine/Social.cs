@@ -24,7 +24,7 @@ namespace UnityEngine
 	{
 		private sealed class LocalUser : ILocalUser
 		{
-			public string id { get; private set; } = "0";
+			public string id { get; private set; } = "";
 			public string userName { get { return id; } }
 			public bool authenticated { get; private set; }
 

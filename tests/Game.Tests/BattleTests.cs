@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>Battle special effects and the enemies picked for a power.</summary>
-public class BattleTests
+public class BattleTests : InventoryTest
 {
 	[Theory]
 	[InlineData("berserk(3)", MilitarySpecialEffect.MilitaryEffectType.berserk)]

@@ -3,7 +3,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>Keeper, Model queries and EventController.</summary>
-public class CoreTests
+public class CoreTests : InventoryTest
 {
 	public CoreTests()
 	{

@@ -6,6 +6,7 @@ public class EconomyJobTests
 	[Fact]
 	public void ANewGuestGameReachesMainWithTheTopBarAndTheQuests()
 	{
+		Play.Home();
 		var screen = Play.Do("call NavigationPanel.MoveToQuestWindow", "screen");
 
 		Assert.Contains("UIRoot/TopBar/ageLabel: \"Stone Age\"", screen);
@@ -18,7 +19,7 @@ public class EconomyJobTests
 	{
 		Play.Begin();
 		Play.Give("wood", 50, "!woodcutter", 0);
-		Play.OpenFirstCell("Building", "OnClickBuildingsButton", "BuildingsWindow");
+		Play.OpenCell("Building", "OnClickBuildingsButton", "woodcutter");
 
 		Play.Do("call HintPanelController.OnBuy", "frames 2");
 
@@ -45,7 +46,7 @@ public class EconomyJobTests
 	{
 		Play.Begin();
 		Play.Give("population", 5, "!farmer", 0);
-		Play.OpenFirstCell("Jobs", "OnClickJobsButton", "JobsWindow");
+		Play.OpenCell("Jobs", "OnClickJobsButton", "farmer");
 
 		Play.Do("call JobsHintController.OnPlusBtnClick", "frames 2");
 		Assert.Equal(1, Play.Count("!farmer"));
@@ -59,10 +60,11 @@ public class EconomyJobTests
 	public void ResearchingATechUnlocksItsTab()
 	{
 		Play.Begin();
+		Play.Home();
 		Play.Give("knowledge", 100, "!Gambling", 0, "!Casino_tab", 0);
 		Play.Do("call NavigationPanel.UpdateActiveTabs");
 		Assert.DoesNotContain("UIRoot/NavigationPanel/Casino [button]", Play.Do("screen"));
-		Play.OpenFirstCell("Tech", "OnClickTechnologiesButton", "TechnologiesWindow", "Techs");
+		Play.OpenCell("Tech", "OnClickTechnologiesButton", "Gambling");
 
 		Play.Do("call HintPanelController.OnBuy", "frames 3");
 

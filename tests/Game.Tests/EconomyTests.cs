@@ -2,7 +2,7 @@ using System.Linq;
 using Xunit;
 
 /// <summary>Rules, production arithmetic, rewards and trade ratios.</summary>
-public class EconomyTests
+public class EconomyTests : InventoryTest
 {
 	public EconomyTests()
 	{

@@ -42,12 +42,22 @@ public static class Play
 		}
 	}
 
-	/// <summary>Opens a tab with its navigation button and the first cell's hint.</summary>
-	public static void OpenFirstCell(string tab, string handler, string window, string list = "List")
+	/// <summary>Back on the main screen: an age advancement panel is confirmed.</summary>
+	public static void Home()
 	{
+		Begin();
+		if (!NavigationPanel.Instance.gameObject.activeInHierarchy) Do("call QuestsWindow.OnAgeOkayButtonClicked", "frames 2");
+	}
+
+	/// <summary>Opens a tab with its navigation button, and the hint of the cell showing that modification.</summary>
+	public static void OpenCell(string tab, string handler, string modificationId)
+	{
+		Home();
 		Do("call NavigationPanel." + handler + " UIRoot/NavigationPanel/" + tab, "frames 2");
-		var cell = Object.FindObjectsOfType<OpenHintCellButton>().First(b => b.transform.parent.name == "Layout" && PathOf(b.transform).Contains(window + "/" + list + "/"));
-		Do("call OpenHintCellButton@" + PathOf(cell.transform) + "#0.OnButtonClick", "frames 3");
+		var cell = Object.FindObjectsOfType<OpenHintCellButton>().First(b =>
+			b.GetComponents<IQueryObjectSetter>().Any(s => s.GetResultObject() is Modification && ((Modification)s.GetResultObject()).Id == modificationId));
+		cell.name = "cell-" + modificationId;
+		Do("call OpenHintCellButton@" + PathOf(cell.transform) + ".OnButtonClick", "frames 3");
 	}
 
 	public static string PathOf(Transform t)

@@ -30,3 +30,14 @@ public static class Shipped
 			InventoryBridge.Instance.AddToInventory((string)idsAndCounts[i], Convert.ToSingle(idsAndCounts[i + 1]));
 	}
 }
+
+/// <summary>A test that changes the inventory and gives it back afterwards, so a game played by other tests goes on.</summary>
+public abstract class InventoryTest : IDisposable
+{
+	private readonly string _saved = InventoryKeeper.Instance.SaveDataToJson();
+
+	public void Dispose()
+	{
+		InventoryKeeper.Instance.LoadFromJson(_saved);
+	}
+}
