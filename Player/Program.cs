@@ -72,7 +72,9 @@ public static class Program
 		}
 		catch (Exception e)
 		{
-			Output.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
+			var error = e is TargetInvocationException ? e.InnerException : e;
+			Output.WriteLine("error: " + error.Message);
+			Debug.LogException(error);
 			return true;
 		}
 	}

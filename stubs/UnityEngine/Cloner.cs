@@ -48,6 +48,7 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original, Transform parent)
 		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var component = original as Component;
 			var go = component != null ? component.gameObject : original as GameObject;
 			if (go == null) return CloneAsset(original);

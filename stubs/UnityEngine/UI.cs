@@ -168,12 +168,16 @@ namespace UnityEngine.UI
 			set { _onEndEdit = value; }
 		}
 
+		/// <summary>The Text that shows what is typed.</summary>
+		public Text textComponent;
+
 		public string text
 		{
 			get { return _text; }
 			set
 			{
 				value = value ?? "";
+				if (textComponent != null) textComponent.text = value;
 				if (_text == value) return;
 				_text = value;
 				onValueChanged.Invoke(value);
