@@ -35,6 +35,7 @@ public class EconomyJobTests
 	{
 		Play.Begin();
 		Play.Give("wood", 0, "!woodcutter", 2, "!lumbermill", 0, "plank", 0);
+		InventoryBridge.Instance.SetActive("!woodcutter", true);
 
 		Play.Do("wait 2.2");
 

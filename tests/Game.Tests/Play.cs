@@ -35,6 +35,7 @@ public static class Play
 	/// <summary>Sets counts in the running game's inventory.</summary>
 	public static void Give(params object[] idsAndCounts)
 	{
+		Begin();
 		for (int i = 0; i < idsAndCounts.Length; i += 2)
 		{
 			var id = (string)idsAndCounts[i];
