@@ -33,6 +33,7 @@ public class PlayerData : CharpSingleton<PlayerData>
     /// time.
     /// </summary>
     private object saveLock = new object();
+    private Coroutine _saveCoroutine;
 
     public bool AudioActive { get; set; }
 
@@ -558,8 +559,10 @@ public class PlayerData : CharpSingleton<PlayerData>
         }
 
         Debug.Log("SelfSave");
-        UnitySingleton<App>.Instance.StopCoroutine(SaveProgressCourontine());
-        UnitySingleton<App>.Instance.StartCoroutine(SaveProgressCourontine());
+        // The save still running is stopped, so its older snapshot cannot overwrite this one.
+        if (_saveCoroutine != null)
+            UnitySingleton<App>.Instance.StopCoroutine(_saveCoroutine);
+        _saveCoroutine = UnitySingleton<App>.Instance.StartCoroutine(SaveProgressCourontine());
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ public class EconomyJobTests
 		var screen = Play.Do("call NavigationPanel.MoveToQuestWindow", "screen");
 
 		Assert.Contains("UIRoot/TopBar/ageLabel: \"Stone Age\"", screen);
-		Assert.Contains("UIRoot/QuestsWindow/Quests/Content/QuestCell(Clone)", screen);
+		Assert.Contains("UIRoot/QuestsWindow/statisticsButton [button]", screen);
 		Assert.True(App.Instance.IsProgressInit);
 	}
 
@@ -21,12 +21,12 @@ public class EconomyJobTests
 		Play.Give("wood", 50, "!woodcutter", 0);
 		Play.OpenCell("Building", "OnClickBuildingsButton", "woodcutter");
 
-		Play.Do("call HintPanelController.OnBuy", "frames 2");
+		Play.Do("call HintPanelController@hint-woodcutter.OnBuy", "frames 2");
 
 		Assert.Equal(1, Play.Count("!woodcutter"));
 		Assert.InRange(Play.Count("wood"), 45, 46);
 		Play.Give("wood", 2);
-		Play.Do("call HintPanelController.OnBuy", "frames 2");
+		Play.Do("call HintPanelController@hint-woodcutter.OnBuy", "frames 2");
 		Assert.Equal(1, Play.Count("!woodcutter"));
 	}
 
@@ -49,10 +49,10 @@ public class EconomyJobTests
 		Play.Give("population", 5, "!farmer", 0);
 		Play.OpenCell("Jobs", "OnClickJobsButton", "farmer");
 
-		Play.Do("call JobsHintController.OnPlusBtnClick", "frames 2");
+		Play.Do("call JobsHintController@hint-farmer.OnPlusBtnClick", "frames 2");
 		Assert.Equal(1, Play.Count("!farmer"));
 		Assert.Equal(4, Play.Count("population"));
-		Play.Do("call JobsHintController.OnMinusBtnClick", "frames 2");
+		Play.Do("call JobsHintController@hint-farmer.OnMinusBtnClick", "frames 2");
 		Assert.Equal(0, Play.Count("!farmer"));
 		Assert.Equal(5, Play.Count("population"));
 	}
@@ -67,7 +67,7 @@ public class EconomyJobTests
 		Assert.DoesNotContain("UIRoot/NavigationPanel/Casino [button]", Play.Do("screen"));
 		Play.OpenCell("Tech", "OnClickTechnologiesButton", "Gambling");
 
-		Play.Do("call HintPanelController.OnBuy", "frames 3");
+		Play.Do("call HintPanelController@hint-Gambling.OnBuy", "frames 3");
 
 		Assert.Equal(1, Play.Count("!Gambling"));
 		Assert.InRange(Play.Count("knowledge"), 90, 90.5f);

@@ -59,6 +59,7 @@ public static class Play
 			b.GetComponents<IQueryObjectSetter>().Any(s => s.GetResultObject() is Modification && ((Modification)s.GetResultObject()).Id == modificationId));
 		cell.name = "cell-" + modificationId;
 		Do("call OpenHintCellButton@" + PathOf(cell.transform) + ".OnButtonClick", "frames 3");
+		cell.GetComponentInParent<ModificatorsPackCtrl>().GetComponentInChildren<HintPanelController>().name = "hint-" + modificationId;
 	}
 
 	public static string PathOf(Transform t)
