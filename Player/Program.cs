@@ -159,7 +159,9 @@ public static class Program
 			objectName = typeName.Substring(typeName.IndexOf('@') + 1);
 			typeName = typeName.Substring(0, typeName.IndexOf('@'));
 		}
-		var type = typeof(App).Assembly.GetType(typeName) ?? throw new ArgumentException("no type " + typeName);
+		var type = typeof(App).Assembly.GetType(typeName)
+			?? AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t))
+			?? throw new ArgumentException("no type " + typeName);
 		var candidates = objectName != null && objectName.Contains("#") ? new[] { Find<Transform>(objectName).GetComponent(type) }
 			: UnityEngine.Object.FindObjectsOfType(type).Cast<Component>()
 			.Where(c => objectName == null || c.name == objectName || PathOf(c.transform) == objectName).ToArray();

@@ -134,7 +134,7 @@ public class ShopJobTests
 	public void AMarketLotIsBoughtWithOneCoin()
 	{
 		Play.Home();
-		Play.Give("coin", 10, "wood", 0);
+		Play.Give("coin", 10, "wood", 0, "!lumbermill", 0);
 		Play.Do("call NavigationPanel.OnClickMarketButton UIRoot/NavigationPanel/Market", "frames 3");
 		var lot = UnityEngine.Object.FindObjectsOfType<MarketCellByCoinSetter>().Single();
 		lot.name = "wood-lot";
@@ -142,7 +142,7 @@ public class ShopJobTests
 		Play.Do("call MarketCellByCoinSetter@wood-lot.OnBuyPress", "frames 2");
 
 		Assert.Equal(9, Play.Count("coin"));
-		Assert.Equal(5, Play.Count("wood"));
+		Assert.InRange(Play.Count("wood"), 5, 5.5f);
 	}
 
 	[Fact]

@@ -1,0 +1,79 @@
+using System.Threading;
+using Xunit;
+
+/// <summary>Jobs of the session: pause and resume, notifications, settings, language and prestige.</summary>
+public class SessionJobTests
+{
+	private const string Popups = "UIRoot/PopupsController/_popupsContainer/";
+
+	[Fact]
+	public void TimeAwayIsProducedOnResume()
+	{
+		Play.Home();
+		Play.Give("wood", 0, "!woodcutter", 2, "!lumbermill", 0);
+		InventoryBridge.Instance.SetActive("!woodcutter", true);
+
+		Play.Do("pause");
+		Thread.Sleep(1500);
+		Play.Do("resume", "frames 2");
+
+		Assert.InRange(Play.Count("wood"), 1.3f, 2.5f);
+	}
+
+	[Fact]
+	public void SavingSchedulesTheFullStorageNotificationAndResumingCancelsIt()
+	{
+		Play.Home();
+		Play.Give("!woodcutter", 2, "wood", 10, "!lumbermill", 0);
+		InventoryBridge.Instance.SetActive("!woodcutter", true);
+		Play.Do("wait 0.3");
+
+		Play.Do("call App.SaveProgress");
+		Assert.True(LocalNotification.Scheduled.ContainsKey((int)NotificationTypes.AllResourcesFull));
+		Play.Do("pause", "resume");
+
+		Assert.False(LocalNotification.Scheduled.ContainsKey((int)NotificationTypes.AllResourcesFull));
+	}
+
+	[Fact]
+	public void SoundIsSwitchedOffInTheSettings()
+	{
+		Play.Home();
+		Play.Do("call PopupsController.Show SettingsPopup", "frames 2");
+
+		Play.Do("toggle UIRoot/PopupsController/_fullScrPopupsContainer/SettingsPopup(Clone)/_audioToggle off", "frames 2");
+		Assert.False(PlayerData.Instance.AudioActive);
+		Play.Do("toggle UIRoot/PopupsController/_fullScrPopupsContainer/SettingsPopup(Clone)/_audioToggle on", "call SettingsPopup.OnCloseClick", "frames 2");
+
+		Assert.True(PlayerData.Instance.AudioActive);
+	}
+
+	[Fact]
+	public void TheChosenLanguageTranslatesTheTexts()
+	{
+		Play.Home();
+		Play.Do("call PopupsController.Show SelectLanguagePopup", "frames 2");
+		var languages = Popups + "SelectLanguagePopup(Clone)/Languages/Content/LanguageItem(Clone)";
+		Assert.Contains(languages + ": \"Deutsch\"", Play.Do("screen"));
+
+		Play.Do("call PickerScrollRect@" + Popups + "SelectLanguagePopup(Clone)/Languages.ScrollTo " + languages + "#1 true", "call SelectLanguagePopup.OnOkayButtonClicked", "frames 2");
+		Assert.Equal("de", PlayerData.Instance.CurrentLanguage);
+		Assert.Equal("Aus", LocalizationKeeper.Instance.Localize("Off_loc"));
+		PlayerData.Instance.CurrentLanguage = "en";
+	}
+
+	[Fact]
+	public void APrestigeStartsANewWorldWithLegacy()
+	{
+		Play.Home();
+		Play.Give("legacy", 0, "!restart", 0, "wood", 77, "diamond", 20, "!docks", 1);
+		Play.Do("call NavigationPanel.OnClickLegacyButton UIRoot/NavigationPanel/Legacy", "frames 2");
+
+		Play.Do("call LegacyWindow.OnPrestigePressed", "frames 2", "call PromptOrBuyPopup.OnYesClick", "frames 3");
+
+		Assert.Equal(10, Play.Count("legacy"));
+		Assert.Equal(1, Play.Count("!restart"));
+		Assert.InRange(Play.Count("wood"), 9, 11.5f);
+		Assert.Equal(20 + ResourcesKeeper.Instance.GetById("diamond").CountAtStart, Play.Count("diamond"));
+	}
+}
