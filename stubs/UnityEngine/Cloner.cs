@@ -188,7 +188,12 @@ namespace UnityEngine
 			{
 				var child = new GameObject(name);
 				child.transform.SetParent(owner.transform, false);
-				return type == typeof(GameObject) ? child : (object)child.AddComponent(type);
+				if (type == typeof(GameObject)) return child;
+				var made = child.AddComponent(type);
+				// A control made in a scene comes with its image.
+				var control = made as UI.Selectable;
+				if (control != null && control.GetComponent<UI.Graphic>() == null) control.targetGraphic = child.AddComponent<UI.Image>();
+				return made;
 			}
 			if (typeof(Object).IsAssignableFrom(type))
 			{
