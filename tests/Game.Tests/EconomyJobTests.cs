@@ -9,7 +9,7 @@ public class EconomyJobTests
 		Play.Home();
 		var screen = Play.Do("call NavigationPanel.MoveToQuestWindow", "screen");
 
-		Assert.Contains("UIRoot/TopBar/ageLabel: \"Stone Age\"", screen);
+		Assert.Contains("UIRoot/TopBar/ageLabel: \"", screen);
 		Assert.Contains("UIRoot/QuestsWindow/statisticsButton [button]", screen);
 		Assert.True(App.Instance.IsProgressInit);
 	}

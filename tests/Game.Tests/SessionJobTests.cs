@@ -77,3 +77,67 @@ public class SessionJobTests
 		Assert.Equal(20 + ResourcesKeeper.Instance.GetById("diamond").CountAtStart, Play.Count("diamond"));
 	}
 }
+
+/// <summary>Jobs of boosts, ages, achievements and the Facebook account, played through the start.</summary>
+public class ProgressJobTests
+{
+	[Fact]
+	public void ABuildingBoostBoughtWithADiamondRuns()
+	{
+		Play.Give("diamond", 5, "wood", 50, "!woodcutter", 1);
+		Play.OpenCell("Building", "OnClickBuildingsButton", "woodcutter");
+
+		Play.Do("call HintPanelController@hint-woodcutter.OnBoost", "frames 2", "call BoostEnablePopup.DiamondClicked", "frames 2");
+
+		Assert.Equal(4, Play.Count("diamond"));
+		Assert.Equal(2, Play.Count("!woodcutter"));
+		Assert.True(ModificationsKeeper.Instance.GetById("woodcutter").IsBoostActive(System.DateTime.Now));
+	}
+
+	[Fact]
+	public void AThirdWoodcutterAdvancesTheAge()
+	{
+		Play.Give("wood", 50, "!woodcutter", 2);
+		Play.OpenCell("Building", "OnClickBuildingsButton", "woodcutter");
+
+		Play.Do("call HintPanelController@hint-woodcutter.OnBuy", "frames 3");
+
+		Assert.Equal("agriculture_age", Age.Instance.CurrentAge.Id);
+		Play.Home();
+		Assert.Contains("UIRoot/TopBar/ageLabel: \"Age of Agriculture\"", Play.Do("screen"));
+	}
+
+	[Fact]
+	public void AnAchievementIsUnlockedForASignedInPlayer()
+	{
+		Play.Begin();
+		Play.Give("!woodcutter", 5, "achievement_bronze_age", 0);
+		UnityEngine.Social.accountId = null;
+		Play.Do("call GooglePlusService.SignIn", "frames 2");
+		AchivementModifications.Instance.Check();
+		Assert.Equal(0, Play.Count("achievement_bronze_age"));
+
+		UnityEngine.Social.accountId = "achiever";
+		Play.Do("call GooglePlusService.SignIn", "frames 3");
+		AchivementModifications.Instance.Check();
+
+		Assert.Equal(1, Play.Count("achievement_bronze_age"));
+	}
+
+	[Fact]
+	public void TheFacebookAccountLogsInAndOut()
+	{
+		Play.Home();
+		Play.Do("call PopupsController.Show SettingsPopup", "frames 2");
+		Facebook.Unity.FB.AccountUserId = null;
+		Play.Do("call SettingsPopup.OnLoginClick", "frames 2");
+		Assert.False(Facebook.Unity.FB.IsLoggedIn);
+
+		Facebook.Unity.FB.AccountUserId = "fb-7";
+		Play.Do("call SettingsPopup.OnLoginClick", "frames 3");
+		Assert.True(Facebook.Unity.FB.IsLoggedIn);
+		Play.Do("call SettingsPopup.OnLoginClick", "frames 3", "call SettingsPopup.OnCloseClick");
+
+		Assert.False(Facebook.Unity.FB.IsLoggedIn);
+	}
+}
