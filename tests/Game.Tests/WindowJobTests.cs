@@ -194,4 +194,32 @@ public class ShopJobTests
 
 		Assert.InRange(Play.Count("wood"), 32.5f, 34);
 	}
+
+	[Fact]
+	public void TheMonthlyPackGivesItsDailyDiamondsWhenClaimed()
+	{
+		OpenShop(2);
+		Play.Give("diamond", 0);
+		PlayerData.Instance.TimeExtendedPurchases.Clear();
+		Row("pack_monthly").name = "monthly-row";
+
+		Play.Do("call ShopBoostsTabItem@monthly-row.OnBuyBtnClick", "frames 2");
+		UnityEngine.Purchasing.StandInStore.Current.Pay("com.example.idlecivilization.pack_monthly");
+		Play.Do("frames 2", "call ClaimMonthPruchasePopup.OnClaimClicked", "frames 2");
+
+		Assert.Single(PlayerData.Instance.TimeExtendedPurchases);
+		Assert.Equal(PlayerData.Instance.TimeExtendedPurchases[0].DailyBonusAmmount, Play.Count("diamond"));
+		Assert.True(Play.Count("diamond") > 0);
+	}
+
+	[Fact]
+	public void TrainsStartTrading()
+	{
+		Play.Home();
+		Play.Do("call NavigationPanel.OnClickTransportationButton UIRoot/NavigationPanel/Dock", "frames 2");
+
+		Play.Do("call TransportationWindow.StartTrainTrade", "frames 2");
+
+		Assert.True(Trader.Instance.TradingTrain);
+	}
 }
