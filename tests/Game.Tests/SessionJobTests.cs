@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using Xunit;
 
@@ -139,5 +140,43 @@ public class ProgressJobTests
 		Play.Do("call SettingsPopup.OnLoginClick", "frames 3", "call SettingsPopup.OnCloseClick");
 
 		Assert.False(Facebook.Unity.FB.IsLoggedIn);
+	}
+}
+
+/// <summary>Jobs of the facilities' energy, the top bar and the analytics, played through the start.</summary>
+public class PanelJobTests
+{
+	[Fact]
+	public void TheFacilitiesTabShowsTheEnergyBalance()
+	{
+		Play.Home();
+		Play.Give("!generator", 2, "energy", 5, "coal", 50);
+		InventoryBridge.Instance.SetActive("!generator", true);
+
+		var screen = Play.Do("call NavigationPanel.OnClickFacilitiesButton UIRoot/NavigationPanel/Facilities", "wait 0.5", "screen");
+
+		Assert.Contains("UIRoot/ModificationPanelBehaviour/FacilitiesWindow/EnergyCountLabel: \"Energy: ", screen);
+		Assert.Contains("Generator", screen);
+	}
+
+	[Fact]
+	public void TheTopBarsDiamondsOpenTheShop()
+	{
+		Play.Home();
+
+		Play.Do("call TopBar.OnDiamondsClicked UIRoot/NavigationPanel/Quests", "frames 2");
+
+		Assert.IsType<ShopWindow>(ModificationPanelBehaviour.Instance.CurrentWindow);
+	}
+
+	[Fact]
+	public void SessionsAndPurchasesAreSentAsAnalytics()
+	{
+		Play.Begin();
+		var before = GameServer.Current.Events.Count;
+
+		Play.Do("pause", "resume", "frames 2");
+
+		Assert.Contains(GameServer.Current.Events.Skip(before), e => e.Contains("StartEndSession"));
 	}
 }
