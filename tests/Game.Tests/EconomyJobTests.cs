@@ -15,6 +15,17 @@ public class EconomyJobTests
 	}
 
 	[Fact]
+	public void ANewGameShowsTheResourcesAndStartsTheTutorial()
+	{
+		Play.Begin();
+
+		Assert.Contains("UIRoot/ResourcesPanel/Raw/RawResourceCell(Clone)/ResourceNameLabel: \"Wood\"", Play.FirstScreen);
+		Assert.Contains("UIRoot/ResourcesPanel/Raw/RawResourceCell(Clone)/MaxCountLabel: \"100\"", Play.FirstScreen);
+		Assert.Equal("building_tutorial", Play.FirstTutorialStep.Id);
+		Assert.Contains("TutorialOverlay(Clone)/_anchorBottom/_infoPopup/_mainText: \"Welcome! Open the buildings.\"", Play.FirstScreen);
+	}
+
+	[Fact]
 	public void BuyingABuildingFromItsHintSpendsTheCostAndCountsIt()
 	{
 		Play.Begin();

@@ -16,7 +16,13 @@ public static class Play
 		Program.Output = _out = new StringWriter();
 		Program.Start(new[] { "--data", Application.dataPath, "--persistent", Application.persistentDataPath, "--device", "test-device" });
 		Do("call PreGameScene.NoClicked", "frames 3", "call WhiteOut.WhiteOutEnded", "frames 10");
+		FirstScreen = Do("screen");
+		FirstTutorialStep = Tutorial.Instance.ActiveStep;
 	}
+
+	/// <summary>What the new game showed first, and the tutorial step it was on.</summary>
+	public static string FirstScreen;
+	public static TutorialStep FirstTutorialStep;
 
 	/// <summary>Runs commands; returns what they printed.</summary>
 	public static string Do(params string[] commands)
