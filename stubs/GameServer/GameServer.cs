@@ -72,7 +72,8 @@ public class GameServer
 				Events.Add((string)request["data"] ?? "");
 				return JsonConvert.SerializeObject(new { status = Ok });
 			case "analytic/event/addexception":
-				Exceptions.Add(new JObject { ["data"] = request["data"], ["IsException"] = request["IsException"], ["progress"] = request["progress"],
+				Exceptions.Add(new JObject { ["data"] = request["data"], ["IsException"] = (string)request["IsException"],
+					["progress"] = request["progress"] == null ? null : request["progress"].ToString(Formatting.None),
 					["DateEvent"] = DateTime.Now.ToString(), ["player"] = player });
 				return JsonConvert.SerializeObject(new { status = Ok });
 			case "analytic/event/sendlog":

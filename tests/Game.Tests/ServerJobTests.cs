@@ -88,3 +88,24 @@ public class ServerJobTests
 		Assert.True(GameServer.Current.Exceptions.Count > before);
 	}
 }
+
+/// <summary>The developer's progress loader, its scene's root made in the running game.</summary>
+public class DeveloperJobTests
+{
+	[Fact]
+	public void TheDeveloperListsTheProgressesReportedForADevice()
+	{
+		Play.Begin();
+		UnityEngine.Debug.LogException(new System.InvalidOperationException("reported"));
+		Play.Do("frames 3");
+		var reported = GameServer.Current.Exceptions.Last();
+		reported["player"] = "device:dev-1";
+		new UnityEngine.GameObject("DevelopScene").AddComponent<DevelopScene>();
+
+		var screen = Play.Do("frames 2", "type DevelopScene/GoogleOrDeviceID dev-1", "type DevelopScene/RecordsCount 5",
+			"tap DevelopScene/GetListOfProgresses", "frames 3", "screen");
+		UnityEngine.Object.Destroy(UnityEngine.GameObject.Find("DevelopScene"));
+
+		Assert.Contains("DataText: \"" + (string)reported["data"], screen);
+	}
+}
