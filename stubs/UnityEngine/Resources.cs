@@ -53,15 +53,21 @@ namespace UnityEngine
 
 		private static GameObject Default(string typeName)
 		{
-			var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
-				.FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
-			if (type == null) return null;
+			var type = ComponentType(typeName);
+			if (type == null || type.IsAbstract) return null;
 			return AsAsset(() =>
 			{
 				var go = new GameObject(typeName);
 				go.AddComponent(type);
 				return go;
 			});
+		}
+
+		/// <summary>The component type of that name in any loaded assembly, or null.</summary>
+		private static Type ComponentType(string name)
+		{
+			return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+				.FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
 		}
 
 		private static GameObject AsAsset(Func<GameObject> build)
@@ -118,8 +124,7 @@ namespace UnityEngine
 			foreach (JObject c in (JArray)json["components"] ?? new JArray())
 			{
 				var typeName = (string)c["type"];
-				var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
-					.FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
+				var type = ComponentType(typeName);
 				if (type == null) throw new InvalidOperationException("View: no component type " + typeName);
 				made.Add(Tuple.Create(go.AddComponent(type), c, viewRoot));
 			}
