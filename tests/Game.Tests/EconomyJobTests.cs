@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 /// <summary>Jobs of the economy tabs, played through the start.</summary>
@@ -83,5 +84,29 @@ public class EconomyJobTests
 		Assert.Equal(1, Play.Count("!Gambling"));
 		Assert.InRange(Play.Count("knowledge"), 90, 90.5f);
 		Assert.Contains("UIRoot/NavigationPanel/Casino [button]", Play.Do("call NavigationPanel.UpdateActiveTabs", "screen"));
+	}
+
+	[Fact]
+	public void TheTutorialMovesOnWithTheTapsAndTheBuildingItAsksFor()
+	{
+		Play.Home();
+		// A prestige turns the tutorial off for good.
+		if (Tutorial.Instance.DisableTutorial) return;
+		if (Tutorial.Instance.ActiveStep != null && Tutorial.Instance.ActiveStep.StepNumber == 1)
+		{
+			Play.Do("call NavigationPanel.MoveToQuestWindow", "frames 2");
+			UnityEngine.Object.FindObjectsOfType<QuestSetter>().First().name = "tapped-quest";
+			var shown = Play.Do("call QuestSetter@tapped-quest.OnQuestTapped", "wait 1.5", "screen");
+			Assert.Equal(2, Tutorial.Instance.ActiveStep.StepNumber);
+			Assert.Contains("_mainText: \"Build a woodcutter.\"", shown);
+		}
+		if (Tutorial.Instance.ActiveStep != null && Tutorial.Instance.ActiveStep.StepNumber == 2)
+		{
+			Play.Give("wood", 50);
+			Play.OpenCell("Building", "OnClickBuildingsButton", "woodcutter");
+			Play.Do("call HintPanelController@hint-woodcutter.OnBuy", "wait 1");
+		}
+
+		Assert.Null(Tutorial.Instance.ActiveStep);
 	}
 }

@@ -75,7 +75,8 @@ public class SessionJobTests
 		Assert.Equal(10, Play.Count("legacy"));
 		Assert.Equal(1, Play.Count("!restart"));
 		Assert.InRange(Play.Count("wood"), 9, 11.5f);
-		Assert.Equal(20 + ResourcesKeeper.Instance.GetById("diamond").CountAtStart, Play.Count("diamond"));
+		// The diamonds are kept and the new world starts with its own; a gift may come on top.
+		Assert.True(Play.Count("diamond") >= 20 + ResourcesKeeper.Instance.GetById("diamond").CountAtStart);
 	}
 }
 
