@@ -27,7 +27,7 @@ public class AdventureJobTests
 
 		var shown = Play.Do("call ExpeditionHintPanelController.OnBuy", "frames 2", "screen");
 		if (shown.Contains("Enemies:"))
-			Assert.Contains("The battle begins.", Play.Do("call PromptPopup.OnYesClick", "wait 3", "screen"));
+			Assert.Contains("The battle begins.", Play.Do("call " + Play.Newest<PromptPopup>("expedition-prompt") + ".OnYesClick", "wait 3", "screen"));
 		else
 			Assert.Contains(Popups + "BattleInfoPopup(Clone)", shown);
 
@@ -41,7 +41,8 @@ public class AdventureJobTests
 		Play.Give("!caravel", 3, "!sailor", 20, "ship", 3, "territory", 0, "!docks", 1);
 		Play.Do("call NavigationPanel.OnClickTransportationButton UIRoot/NavigationPanel/Dock", "frames 2");
 
-		Play.Do("call TransportationWindow.StartExpansion", "frames 2", "call PromptPopup.OnYesClick", "wait 3");
+		Play.Do("call TransportationWindow.StartExpansion", "frames 2");
+		Play.Do("call " + Play.Newest<PromptPopup>("expansion-prompt") + ".OnYesClick", "wait 3");
 		var log = Play.Do("screen");
 
 		if (log.Contains("The sea is ours!")) Assert.Equal(1, Play.Count("territory"));

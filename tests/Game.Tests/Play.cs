@@ -68,6 +68,13 @@ public static class Play
 		cell.GetComponentInParent<ModificatorsPackCtrl>().GetComponentInChildren<HintPanelController>().name = "hint-" + modificationId;
 	}
 
+	/// <summary>Names the newest active T (a popup just shown), for the commands that follow.</summary>
+	public static string Newest<T>(string name) where T : Component
+	{
+		Object.FindObjectsOfType<T>().Last().name = name;
+		return typeof(T).Name + "@" + name;
+	}
+
 	public static string PathOf(Transform t)
 	{
 		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;

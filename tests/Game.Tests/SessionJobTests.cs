@@ -70,7 +70,8 @@ public class SessionJobTests
 		Play.Give("legacy", 0, "!restart", 0, "wood", 77, "diamond", 20, "!docks", 1);
 		Play.Do("call NavigationPanel.OnClickLegacyButton UIRoot/NavigationPanel/Legacy", "frames 2");
 
-		Play.Do("call LegacyWindow.OnPrestigePressed", "frames 2", "call PromptOrBuyPopup.OnYesClick", "frames 3");
+		Play.Do("call LegacyWindow.OnPrestigePressed", "frames 2");
+		Play.Do("call " + Play.Newest<PromptOrBuyPopup>("prestige-prompt") + ".OnYesClick", "frames 3");
 
 		Assert.Equal(10, Play.Count("legacy"));
 		Assert.Equal(1, Play.Count("!restart"));

@@ -154,7 +154,8 @@ public class ShopJobTests
 		Assert.Equal(1, Play.Count("!caesar"));
 		Assert.Equal(2, Play.Count("titles"));
 
-		Play.Do("call LeadersWindow.Respec", "frames 2", "call PromptPopup.OnYesClick", "frames 2");
+		Play.Do("call LeadersWindow.Respec", "frames 2");
+		Play.Do("call " + Play.Newest<PromptPopup>("respec-prompt") + ".OnYesClick", "frames 2");
 
 		Assert.Equal(0, Play.Count("!caesar"));
 		Assert.Equal(3, Play.Count("titles"));
