@@ -36,7 +36,7 @@ public class WindowJobTests
 	[Fact]
 	public void CraftingTurnsWoodIntoASpear()
 	{
-		Play.Give("wood", 10, "spear", 0);
+		Play.Give("wood", 10, "spear", 0, "!woodcutter", 0, "!lumbermill", 0);
 		Play.OpenCell("Crafting", "OnClickCraftingButton", "craft_spear");
 
 		Play.Do("call CraftingHintController@hint-craft_spear.OnBuy", "frames 2");
@@ -62,7 +62,7 @@ public class WindowJobTests
 	public void AShipTradeMissionSpendsWhatItSellsAndSupplies()
 	{
 		Play.Home();
-		Play.Give("iron", 10, "wood", 0, "supplies", 50, "!sailor", 10, "!caravel", 1);
+		Play.Give("iron", 10, "wood", 0, "supplies", 50, "!sailor", 10, "!caravel", 1, "!farmer", 0);
 		Play.Do("call NavigationPanel.OnClickTransportationButton UIRoot/NavigationPanel/Dock", "frames 2");
 
 		Play.Do("call TransportationWindow.StartShipTrade", "frames 2", "type AmountInput 4", "call TradePopup.InputUpdated", "call TradePopup.TradeClick", "frames 2");
@@ -134,7 +134,7 @@ public class ShopJobTests
 	public void AMarketLotIsBoughtWithOneCoin()
 	{
 		Play.Home();
-		Play.Give("coin", 10, "wood", 0, "!lumbermill", 0);
+		Play.Give("coin", 10, "wood", 0, "!lumbermill", 0, "!woodcutter", 0);
 		Play.Do("call NavigationPanel.OnClickMarketButton UIRoot/NavigationPanel/Market", "frames 3");
 		var lot = UnityEngine.Object.FindObjectsOfType<MarketCellByCoinSetter>().Single();
 		lot.name = "wood-lot";
@@ -184,7 +184,7 @@ public class ShopJobTests
 	public void ProgressIsSavedLocallyAndLoadedBack()
 	{
 		Play.Home();
-		Play.Give("wood", 33);
+		Play.Give("wood", 33, "!woodcutter", 0, "!lumbermill", 0);
 		PlayerData.Instance.SelfSave();
 		for (int i = 0; i < 100 && !UnityEngine.PlayerPrefs.GetString("PLAYER_PROGRESS").Contains("\"Count\\\":33"); i++)
 			Play.Do("wait 0.05");
