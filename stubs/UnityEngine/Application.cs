@@ -9,7 +9,7 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
@@ -27,9 +27,6 @@ namespace UnityEngine
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-persistent");
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static string version { get { return "1.0"; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 
 		public static void Quit()
 		{
@@ -173,9 +170,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 		public static float time { get { return _time; } }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
-		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get { return PlayerLoop.Frame; } }
 
 		internal static void BeginFrame()
 		{
@@ -185,7 +179,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public static class Input
 	{
@@ -199,10 +193,8 @@ namespace UnityEngine
 		public static void Tap() { _mouse = true; }
 
 		public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
 		public static bool GetMouseButton(int button) { return _mouse && button == 0; }
 		public static bool GetMouseButtonDown(int button) { return _mouse && button == 0; }
-		public static bool GetMouseButtonUp(int button) { return _mouse && button == 0; }
 
 		internal static void EndFrame()
 		{

@@ -82,10 +82,8 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip { get; set; }
-		public bool isPlaying { get; private set; }
-		public float volume { get; set; } = 1f;
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class AudioListener : Behaviour
@@ -112,8 +110,6 @@ namespace UnityEngine
 	public class CanvasGroup : Component
 	{
 		public float alpha { get; set; } = 1f;
-		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public class CanvasRenderer : Component
@@ -138,9 +134,8 @@ namespace UnityEngine
 
 		public int maxParticles { get; set; } = 100;
 		public bool playOnAwake { get; set; }
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 		public int GetParticles(Particle[] particles) { return 0; }
 		public void SetParticles(Particle[] particles, int size) { }
 	}

@@ -74,11 +74,6 @@ namespace UnityEngine
 			else PlayerLoop.After(t, () => Destroy(obj));
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!IsNull(obj)) PlayerLoop.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -123,15 +118,6 @@ namespace UnityEngine
 			return (T)Cloner.Clone(original, parent);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent);
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Clone(original, null);
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -67,16 +67,12 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-
 		public Sprite sprite { get; set; }
 		public float fillAmount { get; set; } = 1f;
-		public Type type { get; set; }
 	}
 
 	public class RawImage : MaskableGraphic
 	{
-		public Texture texture { get; set; }
 		public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 	}
 
@@ -192,10 +188,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Scrollbar : Selectable
-	{
-		public float value { get; set; }
-	}
+	public class Scrollbar : Selectable { }
 
 	public class ScrollRect : UIBehaviour, IBeginDragHandler, IEndDragHandler, IDragHandler
 	{
@@ -205,7 +198,6 @@ namespace UnityEngine.UI
 		public RectTransform viewport;
 
 		public bool vertical { get; set; } = true;
-		public bool horizontal { get; set; }
 		public MovementType movementType { get; set; } = MovementType.Elastic;
 		public Vector2 normalizedPosition { get; set; }
 
@@ -213,12 +205,6 @@ namespace UnityEngine.UI
 		{
 			get { return normalizedPosition.y; }
 			set { normalizedPosition = new Vector2(normalizedPosition.x, value); }
-		}
-
-		public float horizontalNormalizedPosition
-		{
-			get { return normalizedPosition.x; }
-			set { normalizedPosition = new Vector2(value, normalizedPosition.y); }
 		}
 
 		public virtual void StopMovement() { }
@@ -231,11 +217,8 @@ namespace UnityEngine.UI
 	{
 		public virtual float minWidth { get; set; } = -1f;
 		public virtual float minHeight { get; set; } = -1f;
-		public virtual float preferredWidth { get; set; } = -1f;
 		public virtual float preferredHeight { get; set; } = -1f;
-		public virtual float flexibleWidth { get; set; } = -1f;
 		public virtual float flexibleHeight { get; set; } = -1f;
-		public virtual bool ignoreLayout { get; set; }
 	}
 
 	public abstract class LayoutGroup : UIBehaviour
@@ -261,8 +244,4 @@ namespace UnityEngine.UI
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-	public class ContentSizeFitter : UIBehaviour { }
-
-	public class Mask : UIBehaviour { }
 }
