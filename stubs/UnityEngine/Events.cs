@@ -17,7 +17,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) { Calls.Add(call); }
 		public void RemoveListener(UnityAction call) { Calls.Remove(call); }
-		public void RemoveAllListeners() { Calls.Clear(); }
 
 		public void Invoke()
 		{
@@ -34,7 +33,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction<T0> call) { Calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { Calls.Remove(call); }
-		public void RemoveAllListeners() { Calls.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -67,13 +67,6 @@ namespace UnityEngine
 			if (!IsNull(obj)) PlayerLoop.QueueDestroy(obj);
 		}
 
-		public static void Destroy(Object obj, float t)
-		{
-			if (IsNull(obj)) return;
-			if (t <= 0f) PlayerLoop.QueueDestroy(obj);
-			else PlayerLoop.After(t, () => Destroy(obj));
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;

@@ -110,21 +110,9 @@ namespace UnityEngine
 			SetSiblingIndex(int.MaxValue);
 		}
 
-		public bool IsChildOf(Transform parent)
-		{
-			for (var t = this; t != null; t = t._parent)
-				if (t == parent) return true;
-			return false;
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			return position - this.position;
-		}
-
-		public Vector3 TransformPoint(Vector3 position)
-		{
-			return this.position + position;
 		}
 
 		public IEnumerator GetEnumerator()
